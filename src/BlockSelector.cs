@@ -13,7 +13,7 @@ public class BlockSelector : MonoBehaviour , IPointerClickHandler {
 
 
 	void Start () {
-
+		SetUV ();
 	}
 
 	/// <summary>

@@ -13,7 +13,7 @@ public class ItemNpcSelector : MonoBehaviour, IPointerClickHandler
     // Use this for initialization
     void Start()
     {
-        
+        SetUV();
     }
 
     public void SetUV()

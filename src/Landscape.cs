@@ -481,7 +481,7 @@ public class Landscape : MonoBehaviour
 
 
 	// access world coordinates
-	int GetCube(int x, int y, int z)
+	public int GetCube(int x, int y, int z)
 	{
 		int zz = 0;
 		if (x < 0 || y < 0 || z < 0)
@@ -492,7 +492,7 @@ public class Landscape : MonoBehaviour
 		return blocks[x, y, z];
 	}
 
-	void SetCube(int x, int y, int z, int cube)
+	public void SetCube(int x, int y, int z, int cube)
 	{
 		if (x < 0 || y < 0 || z < 0)
 			return;
