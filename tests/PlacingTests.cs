@@ -49,10 +49,10 @@ public class PlacingTests : Play
 
 		Run ("button ManageUI SetPanel pnl_running");
 		MeshFilter chunk = GameObject.FindGameObjectsWithTag ("Chunk").Select (o => o.GetComponent<Chunk> ()).Single (c => c.chunk_xyz == new Vector3 (2, (top + 1) / 16, 2)).GetComponent<MeshFilter> ();
-		int faces = chunk.mesh.triangles.Length;
+		Vector3[] faces = chunk.mesh.vertices;
 		Run ("click panel1/box2/item");
 		Assert.Equal (2, World.GetCube (40, top + 1, 40));
-		Assert.NotEqual (faces, chunk.mesh.triangles.Length);
+		Assert.NotEqual (faces, chunk.mesh.vertices);
 		Run ("click objects1/box1/item", "click objects2/box1/item");
 		Assert.Equal (new[] { "table(Clone)", "villager(Clone)" }, Placed ().Select (o => o.gameObject.name));
 	}
