@@ -18,7 +18,7 @@ namespace UnityEngine
 			get {
 				Vector3 min = new Vector3 (vertices.Min (v => v.x), vertices.Min (v => v.y), vertices.Min (v => v.z));
 				Vector3 max = new Vector3 (vertices.Max (v => v.x), vertices.Max (v => v.y), vertices.Max (v => v.z));
-				return new Bounds { center = (min + max) / 2, extents = (max - min) / 2 };
+				return new Bounds { extents = (max - min) / 2 };
 			}
 		}
 

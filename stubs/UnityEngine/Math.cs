@@ -131,7 +131,7 @@ namespace UnityEngine
 
 	public struct Bounds
 	{
-		public Vector3 center, extents;
+		public Vector3 extents;
 	}
 
 	public static class Mathf
