@@ -39,7 +39,7 @@ namespace UnityEngine
 
 		public static T FindObjectOfType<T> () where T : Object => FindObjectsOfType<T> ().FirstOrDefault ();
 
-		public static T[] FindObjectsOfType<T> () where T : Object => Engine.objects.SelectMany (o => o.components).OfType<T> ().ToArray ();
+		public static T[] FindObjectsOfType<T> () where T : Object => Engine.Components ().OfType<T> ().ToArray ();
 	}
 
 	public class GameObject : Object
@@ -197,11 +197,16 @@ namespace UnityEngine
 		}
 
 		/// <summary>
-		/// Takes the object and its children out of the scene, to be instantiated.
+		/// Takes the object and its children out of the scene: a prefab, kept to be instantiated, or
+		/// a destroyed object at the end of the frame.
 		/// </summary>
-		public static void Prefab (GameObject o) => Tree (o).ForEach (d => objects.Remove (d));
+		public static void Prefab (GameObject o)
+		{
+			objects.Remove (o);
+			o.transform.children.ForEach (t => Prefab (t.gameObject));
+		}
 
-		static List<GameObject> Tree (GameObject o) => new[] { o }.Concat (o.transform.children.SelectMany (t => Tree (t.gameObject))).ToList ();
+		internal static List<Component> Components () => objects.SelectMany (o => o.components).ToList ();
 
 		internal static GameObject Copy (GameObject original, Dictionary<Object, Object> copies)
 		{
@@ -245,7 +250,7 @@ namespace UnityEngine
 		{
 			Time.deltaTime = 1 / 30f;
 			Time.time += Time.deltaTime;
-			List<Component> list = objects.SelectMany (o => o.components).ToList ();
+			List<Component> list = Components ();
 			if (!running) {
 				running = true;
 				list.ForEach (Awake);
@@ -259,7 +264,7 @@ namespace UnityEngine
 			list.ForEach (c => Send (c, "LateUpdate"));
 			foreach (GameObject o in doomed) {
 				o.transform.SetParent (null);
-				Tree (o).ForEach (d => objects.Remove (d));
+				Prefab (o);
 			}
 			doomed.Clear ();
 			Input.keys.Clear ();
@@ -269,6 +274,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static void Quit () => objects.SelectMany (o => o.components).ToList ().ForEach (c => Send (c, "OnApplicationQuit"));
+		public static void Quit () => Components ().ForEach (c => Send (c, "OnApplicationQuit"));
 	}
 }

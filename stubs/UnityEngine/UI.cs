@@ -79,8 +79,9 @@ namespace UnityEngine.EventSystems
 		static T Handler<T> (GameObject o) where T : class
 		{
 			for (Transform t = o.transform; t != null; t = t.parent) {
-				if (t.GetComponent<T> () != null) {
-					return t.GetComponent<T> ();
+				T handler = t.GetComponent<T> ();
+				if (handler != null) {
+					return handler;
 				}
 			}
 			return null;
