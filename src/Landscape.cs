@@ -92,7 +92,8 @@ public class Landscape : MonoBehaviour
 	{
 		instance = this;
 		current_chunk = Vector3.zero;
-		previous_chunk = Vector3.zero;
+		// No chunk is at infinity, so the first Update builds the chunks wherever the player starts.
+		previous_chunk = Vector3.positiveInfinity;
 
 		// Map size in blocks is chunk count times chunk size per axis, e.g. 16 chunks of 16 give
 		// 256.
@@ -216,7 +217,7 @@ public class Landscape : MonoBehaviour
 	void ParseUVTables()
 	{
 		// Each line is "u,v;name" or twelve comma-separated numbers then ";name". The line order
-		// gives the block index.
+		// gives the block index; a line of another count gets tile 0,0 on every face.
 		string[] ar = uvfile.text.Split(new string[] { "\n" },  StringSplitOptions.RemoveEmptyEntries);
 		List<int[]> tables = new List<int[]> ();
 		block_names = new List<string> ();
@@ -247,6 +248,7 @@ public class Landscape : MonoBehaviour
 				});
 			} else {
 				Debug.Log ("UV parse error");
+				tables.Add (new int[12]);
 			}
 		}
 

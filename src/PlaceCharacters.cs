@@ -12,9 +12,11 @@ public class PlaceCharacters : MonoBehaviour {
 		if (character_pos.Count > 0) {
 			Wander[] list = FindObjectsOfType<Wander> ();
 			foreach (Wander o in list) {
-				// Needs at least as many stored positions as Wander objects, taken in
-				// FindObjectsOfType order.
-				o.gameObject.transform.position = this.character_pos [active_id++];
+				// Stored positions are taken in FindObjectsOfType order; Wander objects past the
+				// end of the list keep their own.
+				if (active_id < character_pos.Count) {
+					o.gameObject.transform.position = this.character_pos [active_id++];
+				}
 			}
 		}
 	}

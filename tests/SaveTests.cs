@@ -38,6 +38,7 @@ public class SaveTests : Play
 		Assert.InRange (System.Array.IndexOf (lines, "load error"), 0, System.Array.IndexOf (lines, "objects load error"));
 		Assert.Equal ("objects load error", Message);
 		Assert.True (World.blocks.Cast<byte> ().All (b => b == 0));
+		Assert.Contains (Vector3.zero, World.chunks_to_draw);
 
 		Run ("button Landscape SaveTerrainToFile");
 		File.WriteAllLines (Path.Combine (data, "obdata.txt"), new[] { "1 5 20 5 270 0 0", "1 x", "1 6 20 6 270 0 0" });

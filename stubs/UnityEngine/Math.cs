@@ -43,6 +43,7 @@ namespace UnityEngine
 		public static Vector3 back => new Vector3 (0, 0, -1);
 		public static Vector3 left => new Vector3 (-1, 0, 0);
 		public static Vector3 right => new Vector3 (1, 0, 0);
+		public static Vector3 positiveInfinity => new Vector3 (float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity);
 
 		public float sqrMagnitude => x * x + y * y + z * z;
 
