@@ -358,9 +358,9 @@ public class Landscape : MonoBehaviour
 		// FloorToInt keeps negative positions in chunk -1 instead of rounding them to 0.
 		int roundX = Mathf.FloorToInt(player.transform.position.x / chunk_size_x);
 		int roundY = Mathf.FloorToInt(player.transform.position.y / chunk_size_y);
-		int yourRoundZ = Mathf.FloorToInt(player.transform.position.z / chunk_size_z);
+		int roundZ = Mathf.FloorToInt(player.transform.position.z / chunk_size_z);
 
-		current_chunk.Set(roundX, roundY, yourRoundZ);
+		current_chunk.Set(roundX, roundY, roundZ);
 
 		// Chunk lists are rebuilt only when the player enters another chunk.
 		if (current_chunk != previous_chunk)
@@ -555,22 +555,21 @@ public class Landscape : MonoBehaviour
 
 		for (int c = 0; c < numClouds; c++)   {
 			// start a cloudy walk at this point
-			int huskyx = UnityEngine.Random.Range (0, size_x);
-			int huskyz = UnityEngine.Random.Range (0, size_z);
+			int cloudX = UnityEngine.Random.Range (0, size_x);
+			int cloudZ = UnityEngine.Random.Range (0, size_z);
 			for (int x = 0; x < cSize; x++) {
-				Vector3 v = new Vector3 (huskyx, cloudLevel, huskyz);
-				SetCube ((int)v.x, (int)v.y, (int)v.z, BLOCK_SNOW);
+				SetCube (cloudX, cloudLevel, cloudZ, BLOCK_SNOW);
 				// Range with int bounds excludes the max, so each step moves -1, 0 or 1 on x and
 				// z.
-				huskyx += UnityEngine.Random.Range (-1, 2);
-				huskyz += UnityEngine.Random.Range (-1, 2);
+				cloudX += UnityEngine.Random.Range (-1, 2);
+				cloudZ += UnityEngine.Random.Range (-1, 2);
 
 				// A walk leaving the map restarts at the map centre on that axis.
-				if (huskyx < 0 || huskyx >= size_x) {
-					huskyx = size_x / 2;
+				if (cloudX < 0 || cloudX >= size_x) {
+					cloudX = size_x / 2;
 				}
-				if (huskyz < 0 || huskyz >= size_z) {
-					huskyz = size_z / 2;
+				if (cloudZ < 0 || cloudZ >= size_z) {
+					cloudZ = size_z / 2;
 				}
 			}		
 		}
