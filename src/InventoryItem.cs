@@ -84,7 +84,7 @@ public class InventoryItem : MonoBehaviour, IPointerDownHandler, IDragHandler, I
     {
         if (!standalone)
         {
-            int[] a = Landscape.uvtables[(num)];
+            int[] a = Landscape.uvtables[num];
             uvx = a[0];
             uvy = a[1];
 
@@ -158,7 +158,7 @@ public class InventoryItem : MonoBehaviour, IPointerDownHandler, IDragHandler, I
         // from the names.
         if(generator_transform != null && generator_transform.gameObject.GetComponent<InventoryBox>().generate && generator_transform.childCount == 0)
         {
-            GameObject dupe = Instantiate(this.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject dupe = Instantiate(this.gameObject, Vector3.zero, Quaternion.identity);
             dupe.name = this.gameObject.name;
             dupe.transform.SetParent(generator_transform, true);
             dupe.GetComponent<RectTransform>().anchoredPosition = startPos;

@@ -485,11 +485,10 @@ public class Landscape : MonoBehaviour
 	// access world coordinates
 	public int GetCube(int x, int y, int z)
 	{
-		int zz = 0;
 		if (x < 0 || y < 0 || z < 0)
-			return zz;
+			return 0;
 		if (x >= size_x || y >= size_y || z >= size_z)
-			return zz;
+			return 0;
 
 		return blocks[x, y, z];
 	}
@@ -789,7 +788,7 @@ public class Landscape : MonoBehaviour
 		StandaloneObject[] list = FindObjectsOfType<StandaloneObject> ();
 		foreach (StandaloneObject o in list) {
 			string si = string.Empty;
-			si += o.gameObject.GetComponent<StandaloneObject>().block_index.ToString ();
+			si += o.block_index.ToString ();
 			si += " ";
 			si += o.gameObject.transform.position.x.ToString ();
 			si += " ";

@@ -31,16 +31,14 @@ public class ObjectManager : MonoBehaviour {
 
 	public bool isStandalone(int num)
 	{
-		bool b = false;
-
 		foreach (GameObject o in standalone_objects) {
-			if (o.GetComponent<StandaloneObject> ().block_index == (int)num) {
+			if (o.GetComponent<StandaloneObject> ().block_index == num) {
 				return true;
 			}
 		}
 
 
-		return b;
+		return false;
 	}
 
 
