@@ -163,7 +163,7 @@ public class InventoryItem : MonoBehaviour, IPointerDownHandler, IDragHandler, I
             dupe.transform.SetParent(generator_transform, true);
             dupe.GetComponent<RectTransform>().anchoredPosition = startPos;
             // SetParent keeps world scale, so the copy's local scale is reset to 1.
-            dupe.GetComponent<RectTransform>().localScale = new Vector3(1,1,1);
+            dupe.GetComponent<RectTransform>().localScale = Vector3.one;
         }
 
     }

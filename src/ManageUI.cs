@@ -6,7 +6,7 @@ public class ManageUI : MonoBehaviour {
 
 	public List<GameObject> panels;
 	Vector2 v_off = new Vector2(1100,0);
-	Vector2 v_on = new Vector2(0,0);
+	Vector2 v_on = Vector2.zero;
 	public string prev_pnl = "pnl_title";
 	public string curr_pnl = "pnl_title";
 	public Text message;

@@ -57,7 +57,7 @@ public class ObjectManager : MonoBehaviour {
 					if (adjust_pos_and_rot) {
 						// modify position and rotation (unless pos and rot given)
 						if (o1.GetComponent<StandaloneObject> ().npc) {
-							o1.transform.rotation = Quaternion.Euler(0,0,0);
+							o1.transform.rotation = Quaternion.identity;
 							o1.transform.position += Vector3.up * 0.1f;
 						} else {
 							// Shifted by mesh extents, then turned by player yaw: 45..135 gives
@@ -66,11 +66,11 @@ public class ObjectManager : MonoBehaviour {
 							o1.transform.position += o1.GetComponent<MeshFilter> ().mesh.bounds.extents;
 
 							float y = Landscape.instance.player.transform.rotation.eulerAngles.y;
-							if (y > 45 && y < (90 + 45)) {
+							if (y > 45 && y < 135) {
 								o1.transform.rotation = Quaternion.Euler (-90, 90, 0);
-							} else if (y < (315) && y > (90 + 135)) {
+							} else if (y < 315 && y > 225) {
 								o1.transform.rotation = Quaternion.Euler (-90, -90, 0);
-							} else if (y > (45 + 90)  && y < 225) {					
+							} else if (y > 135 && y < 225) {					
 								o1.transform.rotation = Quaternion.Euler (-90, 0, 0);
 							} else {
 								o1.transform.rotation = Quaternion.Euler (-90, 180, 0);
